@@ -111,15 +111,18 @@ namespace SmartView.CustomLogic
 
 		#region Screen Tags
 		private static Boolean IsRunningWeb = false;
-
+		private Dictionary<string, ScriptTagWrapper> m_ScreenTags = new Dictionary<string, ScriptTagWrapper>();
 
 		public void setScreenTag(string varName, ScriptTagWrapper tag)
 		{
+			OnScreenTagChanging(varName);
+			m_ScreenTags[varName] = tag;
+			OnScreenTagChanged(varName);
 		}
 
 		public ScriptTagWrapper getScreenTag(string varName)
 		{
-			return null;
+			return m_ScreenTags.TryGetValue(varName, out var tag) ? tag : null;
 		}
 
 		public object getScreenTagValue(string screenTagExpr)
@@ -134,8 +137,8 @@ namespace SmartView.CustomLogic
 					parts =screenTagExpr.Split('.');
 				}
 				
-				// getScreenTag always returns null here, so this dereference throws and the method
-				// falls through to return null for every input.
+				// getScreenTag returns null for a name never bound, so this dereference throws and the
+				// method falls through to return null.
 				string knownTag = getScreenTag(parts[0].Replace("#", ""))._Name.Split('/').Last();
 				if(parts.Length > 1)
                 {

@@ -1,8 +1,9 @@
 using System;
-using System.Linq;
+using System.Collections.Generic;
 using Graphics.Objects;
 using Graphics.Objects.ScriptObjects;
 using Kernel.SF.MessengerEngine;
+using Kernel.Tag;
 using PHIFunctionLibrary.Libs;
 using SmartView.CustomLogic;
 using Xunit;
@@ -94,5 +95,18 @@ public class ScrSetDrvSiemensTpl01Tests
 		screen.Dispose();
 
 		Assert.All(document.Objects, o => Assert.True(o.IsDisposed));
+	}
+
+	[Fact]
+	public void BoundScreenTagRaisesChangedOnceAndResolves()
+	{
+		var changed = new List<string>();
+		screen.RegisterOnScreenTagChanged(changed.Add);
+		screen.RegisterOnScreenTagChanged(changed.Add);
+		screen.setScreenTag("Motor", new ScriptTagWrapper { _Name = "Line1/Motor1" });
+
+		Assert.Equal(new[] { "Motor" }, changed);
+		Assert.Equal(ScreenTagItem.NormalizeRuntimeCall("Motor1.Value.Bit0"), screen.getScreenTagValue("#Motor.Value.Bit0"));
+		Assert.Null(screen.getScreenTagValue("#Pump.Value"));
 	}
 }
