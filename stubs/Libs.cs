@@ -53,8 +53,9 @@ namespace PHIFunctionLibrary.Libs
 
 		public static void SetRefreshTimeOnRead(string instance, string driver, bool enabled, int time)
 		{
-			Get(instance, driver).RefreshOnRead = enabled;
-			Get(instance, driver).RefreshTimeOnRead = time;
+			var configuration = Get(instance, driver);
+			configuration.RefreshOnRead = enabled;
+			configuration.RefreshTimeOnRead = time;
 		}
 	}
 
