@@ -364,9 +364,11 @@ namespace SmartView.CustomLogic
 
 		public void Button1_MouseUp(ILogicalUnit sender)
 		{
-			// Convert.ToInt32 throws FormatException on non-numeric text and OverflowException
-			// outside the Int32 range, and no refresh time is sent in either case.
-			int time = Convert.ToInt32(TextBox3.Text);
+			// Empty, non-numeric or out-of-range text sends no refresh time.
+			if (!Int32.TryParse(TextBox3.Text, out int time))
+			{
+				return;
+			}
 			SVDrivers.SetRefreshTimeOnRead(TextBox1.Text, "Siemens", CheckBox2.IsChecked, time);
 		}
 

@@ -69,7 +69,7 @@ public class ScrSetDrvSiemensTpl01Tests
 	{
 		screen.OnOpen(document);
 		Get<TextBox>("TextBox3").Text = "abc";
-		Assert.Throws<FormatException>(() => screen.Button1_MouseUp(Get<Button>("Button1")));
+		screen.Button1_MouseUp(Get<Button>("Button1"));
 		Assert.Empty(SVDrivers.Configurations);
 
 		Get<TextBox>("TextBox3").Text = "500";
