@@ -306,11 +306,11 @@ namespace SmartView.CustomLogic
 		public void OnOpen(ILogicalUnit sender)
 		{
 			// A single empty key mapped to an empty string is passed as the filter; SVTags.Filter
-			// decides what that returns, and each result is listed as a connection.
+			// decides what that returns, and each tag name found is listed.
 			var tags = new Dictionary<string, List<string>> { { "", new List<string>() { "" } } };
 
-			var connections = SVTags.Filter(tags, false);
-			foreach (var item in connections)
+			var tagNames = SVTags.Filter(tags, false);
+			foreach (var item in tagNames)
 			{
 				ComboBox2.InsertItem(item);
 			}
@@ -340,7 +340,7 @@ namespace SmartView.CustomLogic
 
 		public void Button6_MouseUp(ILogicalUnit sender)
 		{
-			var statusInitialization = new Dictionary<string, string>()
+			var tagSettings = new Dictionary<string, string>()
 			{
 				["Address"] = TextBox2.Text,
 				["DataType"] = ComboBox1.SelectedText
@@ -352,7 +352,7 @@ namespace SmartView.CustomLogic
 			// This blocks the UI thread for one second between removal and re-append, giving the
 			// driver time to drop the old tag before the new one is registered.
 			SVApplications.Sleep(1000);
-			SVDrivers.AppendTags(TextBox1.Text, "Siemens", ComboBox2.SelectedText, statusInitialization);
+			SVDrivers.AppendTags(TextBox1.Text, "Siemens", ComboBox2.SelectedText, tagSettings);
 		}
 
 		public void CheckBox1_MouseUp(ILogicalUnit sender)
